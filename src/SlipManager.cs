@@ -86,7 +86,7 @@ namespace LeapPrinter
             for (int i = 0; i < SM.pipeServer.Length; i++)
             {
                 Console.WriteLine("Waiting for client connect...\n");
-                SM.pipeServer[i] = new NamedPipeServerStream("PolReceipt", PipeDirection.In, 10, PipeTransmissionMode.Message, PipeOptions.Asynchronous);
+                SM.pipeServer[i] = new NamedPipeServerStream("PolReceipt", PipeDirection.In, 10, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
                 SM.myPipeResult[i] = SM.pipeServer[i].BeginWaitForConnection(SM.pipeAsyncCallBack, SM.pipeOpen[i]);
                 SM.pipeOpen[i] = true;
             }
@@ -312,7 +312,7 @@ namespace LeapPrinter
                     {
                         Console.WriteLine("---Footer---");
                         
-                        ckoSlip.footer = line + sr.ReadToEnd();
+                        ckoSlip.footer = line + Environment.NewLine + sr.ReadToEnd();
                         Console.WriteLine("line {0}: '{1}'", count++, ckoSlip.footer);
                     }
                     
