@@ -1,3 +1,4 @@
+using System;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -16,7 +17,7 @@ namespace LeapPrinter.Tests
 
         private static void inOrder(string page, params string[] lines)
         {
-            Assert.Matches("(?s)" + string.Join(".*", System.Array.ConvertAll(lines, Regex.Escape)), page);
+            Assert.Matches("(?s)" + string.Join(".*", Array.ConvertAll(lines, Regex.Escape)), page);
         }
 
         [Fact]
