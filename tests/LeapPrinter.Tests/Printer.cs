@@ -11,7 +11,7 @@ namespace LeapPrinter.Tests
     public class Printer : IDisposable
     {
         public Process program;
-        public StringBuilder output = new StringBuilder();
+        private StringBuilder output = new StringBuilder();
 
         public Printer()
         {
@@ -70,13 +70,13 @@ namespace LeapPrinter.Tests
 
         public static void waitFor(Func<bool> done)
         {
-            for (int i = 0; i < 60 && !done(); i++)
+            for (int i = 0; !done(); i++)
             {
+                if (i == 60)
+                {
+                    throw new TimeoutException();
+                }
                 Thread.Sleep(500);
-            }
-            if (!done())
-            {
-                throw new TimeoutException();
             }
         }
 
