@@ -76,11 +76,11 @@ namespace LeapPrinter.Tests
         {
             using (Printer printer = new Printer())
             {
-                // The tray icon sits at the right end of the trayer panel that stubs/printers starts.
+                // The tray icon sits at the right end of the trayer panel that stubs/printers starts; click until the program exits.
                 Printer.waitFor(() => Printer.run("bash", "-c \"export DISPLAY=:99 && xdotool mousemove 1010 12 click 3 && sleep 1"
                     + " && eval $(xdotool search --onlyvisible --name 'Menu PopUp' getwindowgeometry --shell)"
-                    + " && xdotool mousemove $((X + WIDTH / 2)) $((Y + HEIGHT - 8)) click 1\"") != null);
-                Assert.True(printer.program.WaitForExit(10000));
+                    + " && xdotool mousemove $((X + WIDTH / 2)) $((Y + HEIGHT - 8)) click 1\"") != null
+                    && printer.program.WaitForExit(3000));
                 printer.program.WaitForExit();
                 Assert.Matches("Closing Pipes(?s).*Done", printer.text());
             }
