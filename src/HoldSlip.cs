@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 
 namespace LeapPrinter
 {
@@ -21,7 +22,7 @@ namespace LeapPrinter
 
         public bool hasMiddleInit()
         {
-            return name.Length - name.IndexOf(',') > 1;
+            return Regex.IsMatch(name, @",\s*\S+\s+\S\.?\s*$");
         }
 
         public void reset()

@@ -133,8 +133,12 @@ namespace LeapPrinter
                 Console.WriteLine("PipeCallBack end connection");
                 pipeServer[i].EndWaitForConnection(result);
                 Console.WriteLine("PipeCallBack streamreader");
-                streamToPrint = new StreamReader(pipeServer[i], System.Text.Encoding.ASCII);
-                printReceipt();
+                //both pipes share the page being printed: one slip at a time
+                lock (this)
+                {
+                    streamToPrint = new StreamReader(pipeServer[i], System.Text.Encoding.ASCII);
+                    printReceipt();
+                }
                 Console.WriteLine("PipeCallBack Disconnect");
                 pipeServer[i].Disconnect();
                 Console.WriteLine("PipeCallBack BeginWaitForConnection");
@@ -223,7 +227,7 @@ namespace LeapPrinter
             }
             catch (Exception ex)
             {
-                throw new Exception("Exception Occured While Printing", ex);
+                Console.WriteLine("Exception Occured While Printing: " + ex);
             }
         }
 

@@ -23,6 +23,8 @@ namespace LeapPrinter.Tests
         [Fact]
         public void transitSlipPrintsOnReceipt()
         {
+            // A slip that cannot be laid out is not printed, and the next one still is.
+            printer.send("To:\nEastside Branch\nIN-TRANSIT\nFrom: Central Library\nTitle: The Hobbit\n");
             string page = printer.print("To:\nEastside   Branch\nIN-TRANSIT\nFrom: Central Library\nDate: 12/10/2026 10:15\nTitle: The Hobbit\n"
                 + "Material Type: Book\nCall Number: FIC TOL\nItem barcode: 31234000111\nAssigned Branch: Eastside Branch\n", "Receipt");
             inOrder(page, "To:", "Eastside Branch", "From: Central Library", "Date: 12/10/2026 10:15", "Title: The Hobbit");
@@ -55,9 +57,14 @@ namespace LeapPrinter.Tests
         [Fact]
         public void holdSlipPrintsLandscapeOnOffice()
         {
+            // A checkout slip arriving while the hold slip prints is printed too.
+            printer.send("Check Out Receipt\nCentral Library\nDec 10 2026\nPatron: 21234\nSmith, Jane\nThank you\n");
             string page = printer.print("Central Library\nPickup By: 12/20/2026\n3111\nThe Hobbit\nSMITH, JANE\n", "Office");
             inOrder(page, "Central Library", "Pickup By: 12/20/2026", "3111", "The Hobbit", "SMITH, JANE");
             Assert.Contains("792 x 612", Printer.run("pdfinfo", "/tmp/leapprinter/Office.pdf"));
+            Assert.Contains("Smith, Jane", printer.read("Receipt"));
+            Assert.False(new HoldSlip(null, null, null, null, "SMITH, JANE").hasMiddleInit());
+            Assert.True(new HoldSlip(null, null, null, null, "SMITH, JANE Q").hasMiddleInit());
         }
 
         [Fact]

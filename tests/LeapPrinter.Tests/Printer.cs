@@ -42,12 +42,22 @@ namespace LeapPrinter.Tests
             {
                 File.Delete(pdf);
             }
+            send(slip);
+            return read(queue);
+        }
+
+        public void send(string slip)
+        {
             using (NamedPipeClientStream pipe = new NamedPipeClientStream(".", "PolReceipt", PipeDirection.Out))
             {
                 pipe.Connect(10000);
                 byte[] bytes = Encoding.ASCII.GetBytes(slip);
                 pipe.Write(bytes, 0, bytes.Length);
             }
+        }
+
+        public string read(string queue)
+        {
             string page = null;
             waitFor(() => run("lpstat", "-o") == "" && (page = run("pdftotext", "-layout /tmp/leapprinter/" + queue + ".pdf -")) != null);
             return page;
