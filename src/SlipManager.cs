@@ -501,11 +501,11 @@ namespace LeapPrinter
             {
                 case SlipManager.TRANSIT:
                     e.Graphics.DrawString(transitSlip.line1 + Environment.NewLine, printFont, myBrush, new RectangleF(10, 10, paperSize.Width - 20, 20), sF);
-                    float h1 = Convert.ToSingle(Math.Ceiling(((double)transitSlip.line2.Length) / 25d)) * 25;
+                    float h1 = Convert.ToSingle(Math.Ceiling(transitSlip.line2.Length / 25d)) * 25;
                     bodyBox = new RectangleF(10, 30, paperSize.Width - 20, h1);
                     e.Graphics.DrawString(transitSlip.line2 + Environment.NewLine, bigFont, myBrush, bodyBox, sF);
                     e.Graphics.DrawString(transitSlip.line3 + Environment.NewLine, printFont, myBrush, new RectangleF(10, 35 + h1, paperSize.Width - 20, 20), sF);
-                    var h2 = Convert.ToSingle(Math.Ceiling(((double) transitSlip.body.Length) /35d)) * 20;
+                    var h2 = Convert.ToSingle(Math.Ceiling(transitSlip.body.Length / 35d)) * 20;
                     RectangleF bodyRect = new RectangleF(10, 70 + h1, paperSize.Width - 20, h2);
                     e.Graphics.DrawString(transitSlip.body, printFont, myBrush, bodyRect);
                     e.HasMorePages = false;
